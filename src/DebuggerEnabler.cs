@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DebuggerEnabler : MonoBehaviour
+{
+	/// <summary>
+	/// Empty; this component currently does nothing.
+	/// </summary>
+	void Awake()
+    {
+	}
+}
