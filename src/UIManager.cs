@@ -21,7 +21,9 @@ public enum EScreenType : uint
     WheelOfFortuneScreen,
     GiftScreen,
     WaitingScreen,
-    InAppInfoScreen
+    InAppInfoScreen,
+    ShopScreen,
+    GdprScreen
 }
 
 /// <summary>

@@ -1,0 +1,7 @@
+public enum EBottleGroupType
+{
+    Unknown,
+    ForCurrency,
+    ForAds,
+    Premium
+}
