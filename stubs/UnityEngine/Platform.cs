@@ -44,7 +44,7 @@ namespace UnityEngine
         internal static void Raise(string message, LogType type) => logMessageReceived?.Invoke(message, "", type);
 
         public static int targetFrameRate = -1;
-        public static string productName = "Bottle Flip";
+        public static string productName = "Game";
         public static void OpenURL(string url) => Host.Output.WriteLine($"[browser] opens {url}");
     }
 
