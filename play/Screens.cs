@@ -25,6 +25,7 @@ namespace Play
             var go = Ui("FlyingGems", view);
             var label = Text("FlyingGemsLabel", go.transform, "+100");
             label.gameObject.Add<DOTweenAnimation>();
+            label.gameObject.SetActive(false);
             return go.Add<FlyingsGems>("thisTransform", go.transform, "coinsParticles", go.Add<ParticleSystem>(),
                 "particleSpeed", 5f, "flyingGemsLabel", label, "targetFrom", go.transform, "targetTo", to);
         }

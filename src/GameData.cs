@@ -11,12 +11,11 @@ public class BottleStateData
     public int adsShowed;
 
     /// <summary>
-    /// A new entry starts unlocked; callers that want a locked skin must set isUnlocked to false
-    /// themselves.
+    /// A new entry starts locked; callers unlock the default skin themselves.
     /// </summary>
     public BottleStateData()
     {
-        isUnlocked = true;
+        isUnlocked = false;
         adsShowed = 0;
     }
 }
@@ -417,12 +416,11 @@ public class GameData
     }
 
     /// <summary>
-    /// The amount is added, so callers pass a negative value to spend. There is no balance check,
-    /// and the method always returns true.
+    /// The amount is taken away. There is no balance check, and the method always returns true.
     /// </summary>
     public bool DeductGems(int amountToDeduct)
     {
-        Gems += amountToDeduct;
+        Gems -= amountToDeduct;
         Save();
 
         OnDeductGems?.Invoke(amountToDeduct);

@@ -1,7 +1,7 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a billing service stand-in, not the real store, with only
 // what IAPManager calls. It answers unpaid: Initialize reports the store ready, every purchase fails
 // (OnPurchaseFailed), no product is owned (no receipt) and no price is known (empty localized price string).
-// Only a test's own call to StoreStandIn.MarkPaid makes a product paid: its purchase then succeeds
+// The answer to a purchase comes half a second later. Only a test's own call to StoreStandIn.MarkPaid makes a product paid: its purchase then succeeds
 // (ProcessPurchase) and it is owned. Host.Reset drops the paid products.
 using System.Collections.Generic;
 
@@ -124,7 +124,15 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; }
 
+        /// <summary>The store's purchase dialog answers half a second later, as a phone's would.</summary>
         public void InitiatePurchase(Product product)
+        {
+            var dialog = new GameObject("StoreDialog").AddComponent<StoreDialog>();
+            dialog.answer = () => Answer(product);
+            dialog.due = Time.realtimeSinceStartup + 0.5f;
+        }
+
+        void Answer(Product product)
         {
             if (StoreStandIn.IsPaid(product.definition.id))
             {
@@ -136,6 +144,19 @@ namespace UnityEngine.Purchasing
                 Host.Output.WriteLine($"[store] {product.definition.id}: purchase failed, no billing in this build");
                 listener.OnPurchaseFailed(product, PurchaseFailureReason.PurchasingUnavailable);
             }
+        }
+    }
+
+    sealed class StoreDialog : MonoBehaviour
+    {
+        internal System.Action answer;
+        internal float due;
+
+        void Update()
+        {
+            if (Time.realtimeSinceStartup < due) return;
+            Destroy(gameObject);
+            answer();
         }
     }
 }
