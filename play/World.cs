@@ -121,9 +121,16 @@ namespace Play
             var finishRoom = new Room("FinishRoom", holder, false);
             finishRoom.Platform();
             return go.Add<WorldControl>("roomsPrefabs", new List<RoomDef> { Level1(holder), Level2(holder) },
-                "randomRooms", rooms, "emptyRoomPrefab", new Room("EmptyRoom", holder, false).Done(false).gameObject,
+                "randomRooms", rooms, "emptyRoomPrefab", EmptyRoom(holder),
                 "finishRoomPrefab", finishRoom.Done(true), "finishPrefab", finish.transform, "titlePrefab", title.transform,
                 "CheckpointPrefab", checkpoint.transform, "trackedObject", bottle);
+        }
+
+        static GameObject EmptyRoom(Transform holder)
+        {
+            var room = new Room("EmptyRoom", holder, false);
+            room.Slot("Gap", 3f * Room.D);
+            return room.Done(false).gameObject;
         }
 
         /// <summary>Lamp, microwave, loudspeaker, candy machine, animated and sounding platforms.</summary>
