@@ -117,7 +117,7 @@ namespace Play
             checkpoint.Add<Checkpoint>("thisAnimator", checkpoint.Add<Animator>());
 
             var rooms = ScriptableObject.CreateInstance<RandomRooms>();
-            rooms.prefabs = new List<RoomDef> { RandomA(holder), RandomB(holder), RandomC(holder) };
+            rooms.prefabs = new List<RoomDef> { Plain("RandomA", holder, 3), RandomB(holder), Plain("RandomC", holder, 4) };
             var finishRoom = new Room("FinishRoom", holder, false);
             finishRoom.Platform();
             return go.Add<WorldControl>("roomsPrefabs", new List<RoomDef> { Level1(holder), Level2(holder) },
@@ -150,7 +150,7 @@ namespace Play
             var speaker = room.Platform("Loudspeaker");
             speaker.Add<RoomLoudspeaker>("thisAnimator", speaker.Add<Animator>());
             var candy = room.Platform("CandyMachine");
-            candy.Add<CandyMachine>("emitter", Build.Make("Candies", candy.transform).Add<ParticleSystem>());
+            candy.Add<CandyMachine>("emitter", Build.Make("Candies", candy.transform).Add<ParticleSystem>("loop", true));
             var drum = room.Platform("Drum");
             drum.Add<ColliderAnimator>("animator", drum.Add<Animator>());
             drum.Add<ColliderSound>("soundOnCollide", "drum");
@@ -199,12 +199,10 @@ namespace Play
             return room.Done(false);
         }
 
-        static RoomDef RandomA(Transform holder)
+        static RoomDef Plain(string name, Transform holder, int platforms)
         {
-            var room = new Room("RandomA", holder);
-            room.Platform();
-            room.Platform();
-            room.Platform();
+            var room = new Room(name, holder);
+            for (int i = 0; i < platforms; i++) room.Platform();
             return room.Done(true);
         }
 
@@ -217,16 +215,6 @@ namespace Play
             fan.Add<DeskFanBlow>("windBlowParticles", Build.Make("Wind", fan.transform).Add<ParticleSystem>(), "maxDistance", 1f, "blowPower", 1f);
             room.Platform();
             return room.Done(false);
-        }
-
-        static RoomDef RandomC(Transform holder)
-        {
-            var room = new Room("RandomC", holder);
-            room.Platform();
-            room.Platform();
-            room.Platform();
-            room.Platform();
-            return room.Done(true);
         }
     }
 }

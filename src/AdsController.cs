@@ -86,15 +86,15 @@ public class AdsController : MonoBehaviour
 	{
 		Debug.Log("AnalyticsConsent: " + GameData.Instance.AnalyticsConsent);
 		
-		// A false consent skips Tenjin and Crashlytics and leaves event submission as
-		// AppAnalytics.Initialize set it.
+		// Event submission and Tenjin follow the consent either way, so a refusal takes effect at
+		// once; Crashlytics starts only with consent.
+		GameAnalytics.SetEnabledEventSubmission(GameData.Instance.AnalyticsConsent);
+
+		//Tenjin
+		TenjinApp.Instance.Connect();
+
 		if (GameData.Instance.AnalyticsConsent)
 		{
-			GameAnalytics.SetEnabledEventSubmission(GameData.Instance.AnalyticsConsent);
-
-			//Tenjin
-			TenjinApp.Instance.Connect();
-			
 			//Crashlytics
 			Fabric.Runtime.Fabric.Initialize();
 		}

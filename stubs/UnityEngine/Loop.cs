@@ -299,6 +299,8 @@ namespace UnityEngine
 
         internal static void Frame(float dt)
         {
+            // What the host's last action destroyed is gone before the frame, as at the end of the frame the action came in.
+            DestroyQueued();
             Time.frameCount++;
             Time.realtimeSinceStartup += dt;
             Time.unscaledDeltaTime = dt;

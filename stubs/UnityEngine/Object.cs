@@ -302,7 +302,7 @@ namespace UnityEngine
         }
 
         static bool IsSerialized(FieldInfo f) =>
-            !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType);
+            !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType);
 
         static bool IsSerializable(Type t)
         {

@@ -27,8 +27,12 @@ namespace UnityEngine
     {
         static void Write(LogType type, object message)
         {
-            Console.Error.WriteLine(type == LogType.Log ? $"{message}" : $"{type}: {message}");
-            Application.Raise($"{message}", type);
+            // A fetch's continuation may log from another thread.
+            lock (typeof(Debug))
+            {
+                Console.Error.WriteLine(type == LogType.Log ? $"{message}" : $"{type}: {message}");
+                Application.Raise($"{message}", type);
+            }
         }
         public static void Log(object message) => Write(LogType.Log, message);
         public static void LogWarning(object message) => Write(LogType.Warning, message);
