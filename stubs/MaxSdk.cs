@@ -9,15 +9,7 @@ public abstract class MaxSdkBase
 {
     public enum BannerPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        Centered,
-        CenterLeft,
-        CenterRight,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        BottomCenter
     }
 
     public enum ConsentDialogState

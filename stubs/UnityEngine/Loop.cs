@@ -51,14 +51,13 @@ namespace UnityEngine
         internal static bool inFixed;
         public static float deltaTime => inFixed ? fixedDeltaTime : scaledDelta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
     }
 
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, UpArrow, DownArrow, LeftArrow, RightArrow, LeftShift, RightShift, LeftControl, RightControl, LeftAlt, RightAlt }
+    public enum KeyCode { None, Space, LeftControl }
 
     public static class Input
     {
@@ -303,7 +302,6 @@ namespace UnityEngine
             DestroyQueued();
             Time.frameCount++;
             Time.realtimeSinceStartup += dt;
-            Time.unscaledDeltaTime = dt;
             float scaled = dt * Time.timeScale;
             RunStarts();
             fixedAccumulator += scaled;

@@ -45,7 +45,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public static T FindObjectOfType<T>() => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>(bool includeInactive = false) =>
             Engine.objects.Where(g => !g.destroyed && (includeInactive || g.activeInHierarchy))
                 .SelectMany(g => g.components).OfType<T>().ToArray();
@@ -115,7 +114,6 @@ namespace UnityEngine
         internal void AttachCopy(Component c) => Attach(c);
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
@@ -135,8 +133,6 @@ namespace UnityEngine
         {
             foreach (var mb in GetComponents<MonoBehaviour>()) Engine.Send(mb, methodName, value);
         }
-
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
     public class Component : Object
@@ -180,7 +176,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
-        public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 

@@ -92,13 +92,10 @@ namespace UnityEngine
         }
 
         public static void Save() => File.WriteAllText(path, JsonConvert.SerializeObject(Values, Formatting.Indented));
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void SetString(string key, string value) => Set(key, value);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetInt(string key, int value) => Set(key, value);
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? Convert.ToString(v) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
     }
 
     public class TextAsset : Object

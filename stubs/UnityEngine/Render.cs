@@ -105,7 +105,6 @@ namespace UnityEngine
         [NonSerialized] readonly List<Particle> particles = new List<Particle>();
 
         public bool isPlaying => playing;
-        public int particleCount => particles.Count;
 
         public void Play()
         {

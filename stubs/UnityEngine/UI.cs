@@ -19,7 +19,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call, bool isPersistent) => (isPersistent ? persistent : runtime).Add(call);
         protected IEnumerable<Delegate> Calls() => persistent.Concat(runtime).ToList();
-        public void RemoveAllListeners() => runtime.Clear();
 
         /// <summary>The copy a prefab's instance gets: its persistent calls aimed at the instance's own objects.</summary>
         internal UnityEventBase CopyFor(IDictionary<object, object> map)
@@ -36,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call, false);
-        public void RemoveListener(UnityAction call) => runtime.Remove(call);
         /// <summary>A call set in the editor, kept with the prefab (the stand-in's way to wire a scene).</summary>
         public void AddPersistentListener(UnityAction call) => Add(call, true);
         public void Invoke()
@@ -49,7 +47,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call, false);
-        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
         public void AddPersistentListener(UnityAction<T0> call) => Add(call, true);
         public void Invoke(T0 arg)
         {
