@@ -130,6 +130,7 @@ namespace UnityEngine
             Time.time = Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.timeScale = 1f;
             Paused = false;
             Physics.touching.Clear();
+            // Setting the path drops the values kept in memory, so the file is read again.
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
             Resetting?.Invoke();
         }
