@@ -121,10 +121,33 @@ namespace Play
                     text.AppendLine($"  {t.name}: {(t.text.Length > 80 ? t.text.Substring(0, 77) + "..." : t.text)}");
                 if (c is Toggle toggle)
                     text.AppendLine($"  {toggle.name}: {(toggle.isOn ? "on" : "off")}");
+                if (c is Image icon && icon.sprite != null)
+                    text.AppendLine($"  {icon.name}: {icon.sprite.name.Substring(icon.sprite.name.LastIndexOf('_') + 1)}");
+                if (c is Image bar && bar.GetComponentInParent<LevelProgressUI>() != null)
+                    text.AppendLine($"  {bar.name}: {bar.fillAmount * 100f:F0}%");
+                if (c is ShopBottleItemView item)
+                    text.AppendLine($"  {item.BottleData.bottleType}{ItemMarks(item)}");
             }
             var p = Bottle.transform.position;
-            text.Append($"level {GameData.Instance.CurrentLevel + 1}, bottle at ({p.x:F2}, {p.y:F2}) {(Bottle.IsInAir ? "in the air" : "standing")}");
+            text.Append($"level {GameData.Instance.CurrentLevel + 1}, {Model(Part(Bottle, "Model"))} at ({p.x:F2}, {p.y:F2}) {(Bottle.IsInAir ? "in the air" : "standing")}");
             return text.ToString();
+        }
+
+        static GameObject Part(Component c, string name) =>
+            c.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
+
+        /// <summary>The bottle copy a model root holds.</summary>
+        static string Model(GameObject root) =>
+            root.GetComponentsInChildren<Renderer>(true).Select(r => r.name.Replace("(Clone)", "")).LastOrDefault() ?? "bottle";
+
+        /// <summary>What a shop bottle shows: a black silhouette, its border, its Instagram or VIP icon.</summary>
+        static string ItemMarks(ShopBottleItemView item)
+        {
+            var marks = new[] {
+                (Part(item, "Model").GetComponentInChildren<Renderer>(true)?.sharedMaterial.color.Equals(Color.black) == true, "locked"),
+                (Part(item, "Border").activeSelf, "selected"), (Part(item, "Insta").activeSelf, "Instagram"), (Part(item, "VipIcon").activeSelf, "VIP") }
+                .Where(m => m.Item1).Select(m => m.Item2).ToArray();
+            return marks.Length > 0 ? ": " + string.Join(", ", marks) : "";
         }
     }
 }
