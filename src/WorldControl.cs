@@ -234,7 +234,8 @@ public class WorldControl : MonoBehaviour {
     /// <summary>
     /// Rebuilds the level, then picks the respawn from the bottle's current x. It uses the last
     /// spawn-capable room whose spawn point is behind the bottle, then the last save point behind
-    /// the bottle in that room.
+    /// the bottle in that room, else that room's spawn point. With no such room it keeps the
+    /// level's start.
     /// </summary>
     public void ReviveLevel()
     {
@@ -249,6 +250,11 @@ public class WorldControl : MonoBehaviour {
             }
         }
 
+        if (n < 0)
+        {
+            return;
+        }
+
         if (Rooms[n].savePoints != null && Rooms[n].savePoints.Length > 0)
         {
             var savePoints = Rooms[n].savePoints;
@@ -261,7 +267,7 @@ public class WorldControl : MonoBehaviour {
                 }
             }
 
-            LastCheckpoint = Rooms[n].savePoints[i].position;
+            LastCheckpoint = i >= 0 ? Rooms[n].savePoints[i].position : Rooms[n].SpawnPointPos;
         }
         else
         {
