@@ -127,8 +127,13 @@ public class GamePlayControl : MonoBehaviour
         bottle.OnBottleCrashed -= OnBottleCrashed;
     }
 
+    /// <summary>
+    /// A crash after the finish trigger has ended the level leaves the win as it is.
+    /// </summary>
     private void OnBottleCrashed()
     {
+        if (fsm.State == State.Finish)
+            return;
         GameManager.Instance.SessionCrashed++;
         IsWon = false;
         fsm.ChangeState(State.Finish);

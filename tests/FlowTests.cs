@@ -58,6 +58,13 @@ public class FlowTests
         Assert.Contains("screen: MainMenuScreen", screen);
         Assert.Contains("level 2,", screen);
         Assert.Contains("\"CurrentLevel\":1,", run.Saved);
+        // A late second kick carries the bottle through the finish and on to the floor: still a win.
+        run = new Run();
+        run.Hop(5);
+        screen = run.Do("tap", "wait 0.15", "tap", "wait 3");
+        Assert.DoesNotContain("level_lose", screen);
+        Assert.Contains("Header: LEVEL COMPLETED!", screen);
+        Assert.Equal(25, run.Data.Gems);
     }
 
     [Fact]
