@@ -67,10 +67,25 @@ public class AdsController : MonoBehaviour
 		// opening again.
 		MaxSdkAndroid.SetHasUserConsent(GameData.Instance.AdvertisingConsent); // Indicate if you have received user consent.
 		
+		bool firstAnswer = !GameData.Instance.ConsentDialogShown;
 		GameData.Instance.ConsentDialogShown = true;
         GameData.Instance.Save();
 
 		ApplyAnalyticsConsent();
+
+		// The first answer starts the ads that OnSdkInitialized held back until the consent was
+		// known.
+		if (firstAnswer)
+		{
+			if (GameSettings.Instance.InterstitialEnabled)
+				InitializeInterstitialAds();
+
+			if (GameSettings.Instance.RewardedEnabled)
+				InitializeRewardedAds();
+
+			if (GameSettings.Instance.BannerEnabled)
+				InitializeBannerAds();
+		}
 	}
 	
 	
@@ -302,13 +317,14 @@ public class AdsController : MonoBehaviour
             if (sdkConfiguration.ConsentDialogState == MaxSdkBase.ConsentDialogState.Applies)
             {
                 // Both consents are preset to true before the screen opens; OnConsentDialogShown
-                // reads whatever the user leaves.
+                // reads whatever the user leaves, then starts the ads and analytics.
                 if (!GameData.Instance.ConsentDialogShown)
                 {
                     GameData.Instance.AdvertisingConsent = true;
                     GameData.Instance.AnalyticsConsent = true;
                     
                     UIManager.ShowScreen(EScreenType.GdprScreen);
+                    return;
                 }
             }
             else
@@ -334,8 +350,8 @@ public class AdsController : MonoBehaviour
         if (GameSettings.Instance.BannerEnabled)
             InitializeBannerAds();
         
-        // Runs on every launch, so consent stored in an earlier session takes effect without the
-        // dialog.
+        // Runs on every launch that does not wait for the dialog, so consent stored in an earlier
+        // session takes effect without it.
         ApplyAnalyticsConsent();
     }
 

@@ -107,9 +107,14 @@ public class AdsTests
     public void WhereConsentAppliesTheGdprScreenAsksOnceAndAcceptingBothClosesIt()
     {
         var run = new Run(consent: MaxSdkBase.ConsentDialogState.Applies);
-        Assert.Contains("WelcomeText: Welcome to Game!", run.Do("wait 0.1"));
+        var screen = run.Do("wait 0.1");
+        Assert.Contains("WelcomeText: Welcome to Game!", screen);
+        // Until the answer no ad loads and no analytics, attribution or crash reporting starts.
+        Assert.DoesNotContain("[ad] banner", screen);
+        Assert.False(AdsController.Instance.IsRewardedLoaded);
+        Assert.False(GameAnalytics.EventSubmissionEnabled || Fabric.Runtime.Fabric.IsInitialized);
         Assert.Contains("DescriptionText", run.Do("click WelcomeNextButton"));
-        var screen = run.Do("click DescriptionNextButton");
+        screen = run.Do("click DescriptionNextButton");
         Assert.Contains("AnalyticsToggle: on", screen);
         Assert.Contains("AdvertisingToggle: on", screen);
         screen = run.Do("click ApplyButton");
@@ -117,6 +122,9 @@ public class AdsTests
         Assert.DoesNotContain("GdprWarningText", screen);
         Assert.Contains("\"ConsentDialogShown\":true,\"AnalyticsConsent\":true,\"AdvertisingConsent\":true", run.Saved);
         Assert.True(MaxSdkAndroid.HasUserConsent());
+        Assert.Contains("[ad] banner", screen);
+        run.Do("wait 0.1");
+        Assert.True(AdsController.Instance.IsRewardedLoaded && Fabric.Runtime.Fabric.IsInitialized);
     }
 
     [Fact]
