@@ -31,8 +31,11 @@ public class DynamicBuyGroupListView : EnhancedScrollerCellView
     public virtual void UpdateByData(DynamicBuyGroupListData data)
     {
         if (bottleItems != null && buyGroupListData != null) {
-            // Unhooks the previous data so refreshes on it do not reach this recycled cell.
-            buyGroupListData.onRefresh = null;
+            // Unhooks the previous data so refreshes on it do not reach this recycled cell, unless
+            // another cell has bound it since.
+            if (buyGroupListData.onRefresh == (Action<EBottleType>)OnDataRefreshed) {
+                buyGroupListData.onRefresh = null;
+            }
         }
         
 		buyGroupListData = data;

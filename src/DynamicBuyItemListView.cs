@@ -36,9 +36,10 @@ public class DynamicBuyItemListView : EnhancedScrollerCellView
     
     private void CreateModel(EBottleType bottleType)
     {
-        // Drops the previous model so a recycled cell holds only one.
+        // Drops the previous model and its material copy so a recycled cell holds only one.
         if (modelObj != null) {
             Destroy(modelObj);
+            Destroy(modelMat);
             modelObj = null;
             modelMat = null;
         }
@@ -71,8 +72,12 @@ public class DynamicBuyItemListView : EnhancedScrollerCellView
 
     private void SetIsBlockedBottle(bool isBlocked)
     {
+        // An unknown bottle type leaves the cell empty, with nothing to tint.
+        if (modelMat == null) {
+            return;
+        }
+
         if(isBlocked) {
-            // Needs a model to exist; an unknown bottle type leaves modelMat null here.
             modelMat.color = Color.black;
         } else {
             modelMat.color = Color.white;

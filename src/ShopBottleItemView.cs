@@ -80,11 +80,7 @@ public class ShopBottleItemView : MonoBehaviour, IPointerClickHandler
 		    CreateModel(bottleData.bottleType);
 	    }
 	    
-	    // The VIP icon is only switched on here, never off.
-	    if (bottleData.groupType == EBottleGroupType.Premium)
-	    {
-		    vipIconImage.gameObject.SetActive(true);
-	    }
+	    vipIconImage.gameObject.SetActive(bottleData.groupType == EBottleGroupType.Premium);
 
 	    bool isUnlocked = GameData.Instance.IsBottleUnlocked(bottleData.bottleType);
 	    if (bottleData.groupType == EBottleGroupType.ForAds)
@@ -94,6 +90,10 @@ public class ShopBottleItemView : MonoBehaviour, IPointerClickHandler
 		    // Shows remaining views; for example, with an unlock count of 3 and 1 watched, the
 		    // label reads x2.
 		    adsCountText.text = string.Format("x{0}", Constants.SHP_ADS_COUNT_FOR_UNLOCK - bottleStateData.adsShowed);
+	    }
+	    else
+	    {
+		    adsCountRoot.SetActive(false);
 	    }
 
 	    borderImage.gameObject.SetActive(bottleData.bottleType == GameData.Instance.CurrentBottle);
@@ -107,6 +107,7 @@ public class ShopBottleItemView : MonoBehaviour, IPointerClickHandler
 	    if (modelObj != null)
 	    {
 		    Destroy(modelObj);
+		    Destroy(modelMat);
 		    modelObj = null;
 		    modelMat = null;
 	    }

@@ -40,9 +40,8 @@ public class ShopBottleVipItemView : MonoBehaviour
 	    
 	    this.bottleType = bottleType;
 
-	    // Picks a lit or dark look at random on each Init; the result does not come from unlock
-	    // state.
-	    if(Random.Range(0, 100)>50)
+	    // Dark while the bottle is locked, lit once it is unlocked.
+	    if(!GameData.Instance.IsBottleUnlocked(bottleType))
 	    {
 		    SetIsBlockedBottle(true);
 	    }
@@ -61,6 +60,7 @@ public class ShopBottleVipItemView : MonoBehaviour
 	    if (modelObj != null)
 	    {
 		    Destroy(modelObj);
+		    Destroy(modelMat);
 		    modelObj = null;
 		    modelMat = null;
 	    }

@@ -83,6 +83,7 @@ public class ToolTests
     [Fact]
     public void SpareShopViewsShowTheBottleBlackOrWhite()
     {
+        var run = new Run();
         var model = new GameObject("RedBottle");
         model.AddComponent<MeshRenderer>().sharedMaterial = new Material { color = new Color(1, 0, 0) };
         var bottle = new BottleData { bottleType = EBottleType.Bottle3, bottlePrefab = model };
@@ -98,10 +99,15 @@ public class ToolTests
         }
         Color Shown(Component view) => view.transform.GetChild(0).GetComponent<Renderer>().sharedMaterial.color;
 
+        // The VIP view's look follows the unlock state.
         var vipItem = View<ShopBottleVipItemView>();
-        UnityEngine.Random.InitState(7);
-        var looks = Enumerable.Range(0, 10).Select(_ => { vipItem.Init(EBottleType.Bottle3); return Shown(vipItem); }).Distinct();
-        Assert.Equal(new[] { Color.black, Color.white }, looks.OrderBy(c => c.r));
+        vipItem.Init(EBottleType.Bottle3);
+        Assert.Equal(Color.black, Shown(vipItem));
+        run.Data.SetIsUnlockedBottle(EBottleType.Bottle3, true);
+        vipItem.Init(EBottleType.Bottle3);
+        Assert.Equal(Color.white, Shown(vipItem));
+        // A bottle type the settings lack leaves the list view empty.
+        View<DynamicBuyItemListView>().UpdateByData(new DynamicBuyItemListData { BottleData = new BottleData { bottleType = EBottleType.Bottle4 } });
         foreach (var blocked in new[] { true, false })
         {
             var listItem = View<DynamicBuyItemListView>();
