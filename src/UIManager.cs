@@ -270,7 +270,7 @@ public class UIManager : MonoBehaviour
             if (Instance.TopScreen != null)
             {
                 Instance.TopScreen.Hide();
-                Instance.screenStack.Remove(Instance.TopScreen);
+                Instance.screenStack.RemoveAt(Instance.screenStack.Count - 1);
             }
 
             if (Instance.TopScreen != null)
