@@ -25,9 +25,8 @@ public class RoomToaster : MonoBehaviour {
         secondToast.AddForce (new Vector3 (0, 5, 0), ForceMode.Impulse);
         firstToast.AddTorque (new Vector3 (-0.01f, 0, 0), ForceMode.Impulse);
         secondToast.AddTorque (new Vector3 (-0.01f, 0, 0), ForceMode.Impulse);
-        // Yielding a non-null value waits one frame, so the layer change comes one frame after
-        // launch.
-        yield return firstToast.velocity.y < 0 && secondToast.velocity.y < 0;
+        // The toasts collide again only once both are falling.
+        yield return new WaitUntil (() => firstToast.velocity.y < 0 && secondToast.velocity.y < 0);
         firstToast.gameObject.layer = LayerMask.NameToLayer ("Default");
         secondToast.gameObject.layer = LayerMask.NameToLayer ("Default");
 

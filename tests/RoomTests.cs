@@ -43,7 +43,11 @@ public class RoomTests
         var toast = run.Find<Rigidbody>("Toast1");
         var start = run.Bottle.transform.position.x;
         // One tap: the toaster's trigger kicks the bottle on to the next platform and launches the toasts.
-        var heard = run.Do("tap", "wait 2");
+        var heard = run.Do("tap", "wait 1");
+        // Rising toasts still pass through things: they collide only once they fall.
+        Assert.True(toast.velocity.y > 0f);
+        Assert.Equal(LayerMask.NameToLayer("IgnoreCollision"), toast.gameObject.layer);
+        heard += run.Do("wait 1");
         Assert.Equal(2, heard.Split("bottle_jump").Length - 1);
         Assert.Equal(start + 2 * 2.3f, run.Bottle.transform.position.x, 0.1f);
         Assert.False(toast.isKinematic);

@@ -45,6 +45,12 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
+    public sealed class WaitUntil : YieldInstruction
+    {
+        internal readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+    }
+
     public static class Time
     {
         internal static float scaledDelta;
@@ -254,6 +260,7 @@ namespace UnityEngine
             if (c.current is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
             if (c.current is Coroutine inner) return inner.done || inner.stopped;
+            if (c.current is WaitUntil until) return until.predicate();
             return Time.frameCount > c.yieldFrame && (!(c.current is WaitForSeconds) || Time.time >= c.resumeTime);
         }
 
