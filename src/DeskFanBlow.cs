@@ -7,12 +7,10 @@ public class DeskFanBlow : MonoBehaviour {
     [SerializeField] private ParticleSystem windBlowParticles = null;
     [SerializeField] private float maxDistance = 2.0f;
     [SerializeField] private float blowPower = 10f;
-    private void Start () {
-        // Fire-and-forget sound tied to this transform. OnDisable stops it through the transform.
-        MasterAudio.PlaySound3DAtTransformAndForget ("ventilator", transform);
-    }
-
     private void OnEnable () {
+        // Fire-and-forget sound tied to this transform. OnDisable stops it through the transform,
+        // so each enable starts it again.
+        MasterAudio.PlaySound3DAtTransformAndForget ("ventilator", transform);
         windBlowParticles.Play ();
     }
 

@@ -55,8 +55,12 @@ public class SettingsPanel : MonoBehaviour
 
     public void ForceHide()
     {
-        // Stops pending button coroutines; tweens already started are not killed here.
+        // Stops pending button coroutines and the tweens already started, so none of them shows
+        // the panel again.
         StopAllCoroutines();
+        settingsBg.DOKill();
+        soundButtonTransform.DOKill();
+        restorePurchaseButtonTransform.DOKill();
         isTweening = false;
         isShow = false;
         settingsBg.sizeDelta = new Vector2(45f, settingsBg.sizeDelta.y);

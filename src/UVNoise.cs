@@ -37,10 +37,9 @@ public class UVNoise : MonoBehaviour {
     /// </summary>
     private IEnumerator doNoise () {
         while (true) {
-            // deltaTime is one frame's time, not frameDelay, so the scroll advances slowly per
-            // step.
-            smX += smoothScroll.x * Time.deltaTime;
-            smY += smoothScroll.y * Time.deltaTime;
+            // Each step advances the scroll by the frameDelay that passes between steps.
+            smX += smoothScroll.x * frameDelay;
+            smY += smoothScroll.y * frameDelay;
 
             // Wraps the scroll into (-1, 1) so the float does not grow without limit.
             smX %= 1f;

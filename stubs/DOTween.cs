@@ -32,6 +32,7 @@ namespace DG.Tweening
         internal LoopType loopType = LoopType.Restart;
         internal Action onUpdate;
         internal Action onComplete;
+        internal object target;
         internal bool killed;
         bool started;
         float elapsed;
@@ -155,14 +156,26 @@ namespace DG.Tweening
             return Add(new ValueTweener<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
         }
 
-        internal static Tweener Add(Tweener tween)
+        internal static Tweener Add(Tweener tween, object target = null)
         {
+            tween.target = target;
             if (runner == null)
             {
                 runner = new GameObject("[DOTween]").AddComponent<TweenRunner>();
             }
             tweens.Add(tween);
             return tween;
+        }
+
+        internal static void Kill(object target)
+        {
+            foreach (var tween in tweens)
+            {
+                if (tween.target == target)
+                {
+                    tween.killed = true;
+                }
+            }
         }
 
         internal static void Update(float dt)
@@ -239,13 +252,19 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
             return DOTween.Add(new ValueTweener<Vector3>(() => target.localScale, v => target.localScale = v,
-                endValue, duration, (a, b, t) => a + (b - a) * t));
+                endValue, duration, (a, b, t) => a + (b - a) * t), target);
         }
 
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
         {
             return DOTween.Add(new ValueTweener<Vector2>(() => target.sizeDelta, v => target.sizeDelta = v,
-                endValue, duration, (a, b, t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t)));
+                endValue, duration, (a, b, t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t)), target);
+        }
+
+        /// <summary>Stops every tween made on the target where it is, without completing it.</summary>
+        public static void DOKill(this Component target)
+        {
+            DOTween.Kill(target);
         }
     }
 
