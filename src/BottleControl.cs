@@ -162,7 +162,7 @@ public class BottleControl : MonoBehaviour
     /// <summary>
     /// Maps any angle into [0, 360): -30 becomes 330 and 725 becomes 5.
     /// </summary>
-    private float NormalizeAndClapAngle(float a)
+    private float NormalizeAngle(float a)
     {
         a = a % 360f;
         while (a < 0) a += 360f;
@@ -220,7 +220,7 @@ public class BottleControl : MonoBehaviour
 
     private float NormBodyAngle()
     {
-        return NormalizeAndClapAngle(-body.rotation.eulerAngles.z);
+        return NormalizeAngle(-body.rotation.eulerAngles.z);
     }
 
     /// <summary>
@@ -234,8 +234,8 @@ public class BottleControl : MonoBehaviour
         {
             if (speedKoeff <= 1f)
                 speedKoeff = 1f;
-            var lvar = Mathf.Pow(jumpTimer / jumpHalfTime, 1f/speedKoeff);
-            var targetAngle = startAngle + Mathf.Lerp(0, finishAngle, lvar);
+            var progress = Mathf.Pow(jumpTimer / jumpHalfTime, 1f/speedKoeff);
+            var targetAngle = startAngle + Mathf.Lerp(0, finishAngle, progress);
             // jumpTimer is clamped to jumpHalfTime, so after that point the angle stays at
             // startAngle + finishAngle until the next kick.
             jumpTimer += Time.deltaTime;
@@ -323,8 +323,8 @@ public class BottleControl : MonoBehaviour
         var normal = c.contacts[0].normal;
         // Angle of the contact normal in the XY plane; only 15..165 degrees, an upward-facing
         // surface, counts as a landing, while steeper normals are treated as wall hits.
-        float dot = Mathf.Atan2(normal.y, normal.x) * Mathf.Rad2Deg;
-        if (dot > 15f && dot < 165f)
+        float normalAngle = Mathf.Atan2(normal.y, normal.x) * Mathf.Rad2Deg;
+        if (normalAngle > 15f && normalAngle < 165f)
         {
             // Several contacts in one frame count as a single landing, so TotalLanded rises by one
             // at most per frame.

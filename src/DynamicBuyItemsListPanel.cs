@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Paged scroller of bottle groups; each cell is one group, and currentCellIndsex tracks the
+/// Paged scroller of bottle groups; each cell is one group, and currentCellIndex tracks the
 /// snapped page so page dots, title and random unlock all read the same group.
 /// </summary>
 public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
@@ -45,7 +45,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
     /// </summary>
     private float cellSize = 500f;
     
-    private int currentCellIndsex;
+    private int currentCellIndex;
 
     private void Awake()
     {
@@ -67,7 +67,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
     public EBottleType GetRandomBottleForUnlock()
     {
         // Assumes UpdateList has filled the list; with no groups this indexes out of range.
-        var curGroupData = curItemsData[currentCellIndsex];
+        var curGroupData = curItemsData[currentCellIndex];
         
         List<BottleData> availBottlesList = new List<BottleData>();
         foreach (var bottleData in curGroupData.BottleDataList)
@@ -98,7 +98,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
     /// </summary>
     public bool CanGetRandomBottleForUnlock()
     {
-        var curGroupData = curItemsData[currentCellIndsex];
+        var curGroupData = curItemsData[currentCellIndex];
         if (curGroupData.bottleGroupType != EBottleGroupType.ForCurrency)
         {
             return false;
@@ -137,7 +137,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
         DynamicBuyGroupListView cellViewItem = cellView as DynamicBuyGroupListView;
         
         currentBottleGroupType = cellViewItem.BuyGroupListData.bottleGroupType;
-        currentCellIndsex = cellView.cellIndex;
+        currentCellIndex = cellView.cellIndex;
         UpdatePageDots();
         UpdateTitle(cellViewItem.BuyGroupListData.bottleGroupType);
         if (onScrolled != null)
@@ -193,7 +193,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
         }
         else
         {
-            currentCellIndsex = 0;
+            currentCellIndex = 0;
             UpdatePageDots();
             UpdateTitle(EBottleGroupType.ForCurrency);
             currentBottleGroupType = EBottleGroupType.ForCurrency;
@@ -217,7 +217,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
         // fourth group.
         scroller.JumpToDataIndex(3, 0.5f, 0.5f, false, EnhancedScroller.TweenType.easeOutSine, 0.5f);
         
-        currentCellIndsex = 3;
+        currentCellIndex = 3;
         UpdatePageDots();
         UpdateTitle(EBottleGroupType.Premium);
         if (onScrolled != null)
@@ -234,7 +234,7 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
         for (var i = 0; i < scrollPageDots.Count; i++)
         {
             Color color = scrollPageDots[i].color;
-            if (currentCellIndsex == i)
+            if (currentCellIndex == i)
             {
                 color.a = 1.0f;
                 scrollPageDots[i].color = color;

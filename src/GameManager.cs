@@ -118,11 +118,11 @@ public class GameManager : MonoBehaviour
             var idx = UnityEngine.Random.Range(0, loudspeakerSounds.Length);
             DarkTonic.MasterAudio.MasterAudio.PlaySoundAndForget(loudspeakerSounds[idx].name);
             loudspeakersEnabled = false;
-            StartCoroutine(EnableLoudspekaers());
+            StartCoroutine(EnableLoudspeakers());
         }
     }
 
-    private IEnumerator EnableLoudspekaers()
+    private IEnumerator EnableLoudspeakers()
     {
         yield return new WaitForSeconds(10f);
         loudspeakersEnabled = true;

@@ -127,10 +127,10 @@ public class MainMenuUI : WindowUI
 	{
 		// The event argument is ignored and the current value is read from GameData.
 		diamondsValueText.text = GameData.Instance.Gems.ToString();
-		CheckStateEnaughMoneyIcon();
+		CheckStateEnoughMoneyIcon();
 	}
 
-	private void CheckStateEnaughMoneyIcon()
+	private void CheckStateEnoughMoneyIcon()
 	{
 		bool isEnough = GameData.Instance.Gems >= Constants.SHP_MONEY_FOR_RANDOM_UNLOCK;
 		bool isAllUnlocked = bottlesSettings.IsAllBottleForMoneyUnlocked();
@@ -197,7 +197,7 @@ public class MainMenuUI : WindowUI
 		UpdateVibroButton();
 		UpdateVipModeButton();
 		diamondsValueText.text = GameData.Instance.Gems.ToString();
-		CheckStateEnaughMoneyIcon();
+		CheckStateEnoughMoneyIcon();
 		CheckStateVipButton();
 	}
 

@@ -18,7 +18,7 @@ using System.Collections;
 				var particlesPool = PathologicalGames.PoolManager.Pools[particlesPoolName];
 				ParticleSystem	prefab			= particleSystemPrefab;
 				// Spawns use the prefab's own position and rotation, not this object's.
-				var prefabXform		= particleSystemPrefab.transform.position;
+				var prefabPos		= particleSystemPrefab.transform.position;
 				var prefabRot 		= particleSystemPrefab.transform.rotation;
 				
 				while( true )
@@ -27,7 +27,7 @@ using System.Collections;
 
 					ParticleSystem emitter = particlesPool.Spawn(
 							prefab,
-							prefabXform,
+							prefabPos,
 							prefabRot
 							);
 					
@@ -39,7 +39,7 @@ using System.Collections;
 					
 					ParticleSystem inst = particlesPool.Spawn(
 						prefab,
-						prefabXform,
+						prefabPos,
 						prefabRot
 						);
 					// The second argument delays the despawn by 2 seconds.
@@ -47,7 +47,7 @@ using System.Collections;
 					yield return new WaitForSeconds( 2 );
 					particlesPool.Spawn(
 						prefab,
-						prefabXform,
+						prefabPos,
 						prefabRot
 						);
 				}

@@ -16,7 +16,7 @@ public class RigidBodyInfoUI : MonoBehaviour
         
     }
 
-    private float NormalizeAndClapAngle(float a)
+    private float NormalizeAngle(float a)
     {
         a = a % 360f;
         while (a < 0) a += 360f;
@@ -29,7 +29,7 @@ public class RigidBodyInfoUI : MonoBehaviour
         txt += "avZ:" + body.angularVelocity.z + "\n";
         // Uses the same sign flip and normalisation as BottleControl.NormBodyAngle so the readings
         // match.
-        txt += "naZ:" + NormalizeAndClapAngle(-body.rotation.eulerAngles.z) + "\n";
+        txt += "naZ:" + NormalizeAngle(-body.rotation.eulerAngles.z) + "\n";
         txt += "vY:" + body.velocity.y;
 
         label.text = txt;
