@@ -52,7 +52,7 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
         GameManager.Instance.SessionGamesPlayed++;
 
         // A one-in-four roll, shown only when a rewarded ad is already loaded.
-        bool needRewardButton = GameSettings.Instance.LevelOverRewardEnabled && UnityEngine.Random.Range (0, 4) == 0 ? true : false;
+        bool needRewardButton = GameSettings.Instance.LevelOverRewardEnabled && UnityEngine.Random.Range (0, 4) == 0;
         btnReward.gameObject.SetActive (needRewardButton && AdsController.Instance.IsRewardedLoaded);
 
         diamondsValueText.text = GameData.Instance.Gems.ToString ();

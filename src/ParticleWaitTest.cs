@@ -16,7 +16,6 @@ using System.Collections;
 			{
 				// Looked up once, so a pool with this name must exist before this Start runs.
 				var particlesPool = PathologicalGames.PoolManager.Pools[particlesPoolName];
-				ParticleSystem	prefab			= particleSystemPrefab;
 				// Spawns use the prefab's own position and rotation, not this object's.
 				var prefabPos		= particleSystemPrefab.transform.position;
 				var prefabRot 		= particleSystemPrefab.transform.rotation;
@@ -26,7 +25,7 @@ using System.Collections;
 					yield return new WaitForSeconds( spawnInterval );
 
 					ParticleSystem emitter = particlesPool.Spawn(
-							prefab,
+							particleSystemPrefab,
 							prefabPos,
 							prefabRot
 							);
@@ -38,7 +37,7 @@ using System.Collections;
 					}
 					
 					ParticleSystem inst = particlesPool.Spawn(
-						prefab,
+						particleSystemPrefab,
 						prefabPos,
 						prefabRot
 						);
@@ -46,7 +45,7 @@ using System.Collections;
 					particlesPool.Despawn( inst.transform, 2 );
 					yield return new WaitForSeconds( 2 );
 					particlesPool.Spawn(
-						prefab,
+						particleSystemPrefab,
 						prefabPos,
 						prefabRot
 						);

@@ -12,7 +12,7 @@ public class RandomLevelsData {
 
         // An editor-time path in Resources, so Load can find the file by name without the
         // extension.
-        var path = $"Assets/Resources/{dataName}.json";
+        var path = $"Assets/Resources/{dataName}{dataExtension}";
         using (StreamWriter writer = File.CreateText (path)) {
             levels.ForEach (level => {
                 writer.WriteLine (JsonUtility.ToJson (level));

@@ -75,7 +75,7 @@ public class ShopScreen : WindowUI
     {
         // A random unlock costs 1000 gems; the button is off below that or when the current page
         // has nothing left to unlock.
-        if (GameData.Instance.Gems < 1000 
+        if (GameData.Instance.Gems < Constants.SHP_MONEY_FOR_RANDOM_UNLOCK 
             || !dynamicBuyItemsListPanel.CanGetRandomBottleForUnlock())
         {
             unlockRandomButton.interactable = false;
@@ -125,7 +125,7 @@ public class ShopScreen : WindowUI
         if (bottleType != EBottleType.BottleDefault)
         {
             GameData.Instance.SetIsUnlockedBottle(bottleType, true);
-            GameData.Instance.DeductGems(1000);
+            GameData.Instance.DeductGems(Constants.SHP_MONEY_FOR_RANDOM_UNLOCK);
             GameData.Instance.Save();
             dynamicBuyItemsListPanel.UpdateBottle(bottleType);
         }

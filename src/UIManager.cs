@@ -159,7 +159,7 @@ public class UIManager : MonoBehaviour
             Debug.LogFormat(Screen.width.ToString() + "   " + Screen.height.ToString());
 
             // For example, a 1920x1080 portrait screen gives 1920 / 1080 ≈ 1.78.
-            currentAspectRatio = (float)Screen.height / (float)Screen.width;
+            currentAspectRatio = (float)Screen.height / Screen.width;
         }
     }
 
