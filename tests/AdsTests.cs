@@ -3,7 +3,7 @@ using GameAnalyticsSDK;
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOBS 7-10: the game-over reward, interstitials and banner, consent, analytics.</summary>
+/// <summary>The game-over reward, interstitials and banner, consent, analytics.</summary>
 public class AdsTests
 {
     const string Interstitial = "[ad] interstitial";

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>JOBS 15-16: the save read back on the next start, and the remote config.</summary>
+/// <summary>The save read back on the next start, and the remote config.</summary>
 public class DataTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>JOBS 1-4: a level from the menu to its end.</summary>
+/// <summary>A level from the menu to its end.</summary>
 public class FlowTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOBS 5-6: the second chance after a loss, and the levels the world is built from.</summary>
+/// <summary>The second chance after a loss, and the levels the world is built from.</summary>
 public class LevelTests
 {
     static string[] RoomNames() => WorldControl.Instance.Rooms.Select(r => r.name.Replace("(Clone)", "")).ToArray();

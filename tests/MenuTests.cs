@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOBS 11: the menu's sound, vibration, settings panel and VIP mode.</summary>
+/// <summary>The menu's sound, vibration, settings panel and VIP mode.</summary>
 public class MenuTests
 {
     [Fact]

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOB 17: the room objects, met where the bottle reaches them in each room.</summary>
+/// <summary>The room objects, met where the bottle reaches them in each room.</summary>
 public class RoomTests
 {
     [Fact]

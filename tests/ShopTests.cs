@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>JOBS 14: the shop's pages, selection and unlock paths.</summary>
+/// <summary>The shop's pages, selection and unlock paths.</summary>
 public class ShopTests
 {
     static ShopBottleItemView Item(EBottleType type) =>

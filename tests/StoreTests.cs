@@ -1,7 +1,7 @@
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>JOBS 12-13: the no-ads purchase, restore, and the VIP subscription.</summary>
+/// <summary>The no-ads purchase, restore, and the VIP subscription.</summary>
 public class StoreTests
 {
     static string VipSave(bool paid) => Run.SaveFile(new

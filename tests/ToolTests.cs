@@ -6,7 +6,7 @@ using Play;
 using UnityEngine;
 using Xunit;
 
-/// <summary>JOBS 18-21: the camera, the debug tools, the pool examples and the small UI parts.</summary>
+/// <summary>The camera, the debug tools, the pool examples and the small UI parts.</summary>
 public class ToolTests
 {
     [Fact]
